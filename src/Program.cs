@@ -33,7 +33,7 @@ namespace VFP_Reader
                 DataSet myDataSet = new DataSet();
                 myCommand.Fill(myDataSet);
                 // Only the first row of the first table is serialized; when no record matches,
-                // Rows[0] throws and the catch block swallows it, so nothing is printed.
+                // Rows[0] throws and the catch block catches it, so nothing is printed.
                 var jsonString = JsonConvert.SerializeObject(myDataSet.Tables[0].Rows[0]);
 
                 Console.WriteLine(jsonString);
@@ -43,6 +43,7 @@ namespace VFP_Reader
             }
             catch(Exception)
             {
+                Environment.ExitCode = 1;
             }
             
 
