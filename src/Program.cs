@@ -25,13 +25,13 @@ namespace VFP_Reader
                     // parameter name added below only labels it.
                     strQuery = strQuery + @" where ccodigop01 = ?";
                 }
-                OleDbDataAdapter myCommand = new OleDbDataAdapter(strQuery, X_OleDb_Conexion);
+                OleDbDataAdapter myAdapter = new OleDbDataAdapter(strQuery, X_OleDb_Conexion);
                 if (args.Length > 0)
                 {
-                    myCommand.SelectCommand.Parameters.AddWithValue("ccodigop01", args[0]);
+                    myAdapter.SelectCommand.Parameters.AddWithValue("ccodigop01", args[0]);
                 }
                 DataSet myDataSet = new DataSet();
-                myCommand.Fill(myDataSet);
+                myAdapter.Fill(myDataSet);
                 // Only the first row of the first table is serialized; when no record matches,
                 // Rows[0] throws and the catch block catches it, so nothing is printed.
                 var jsonString = JsonConvert.SerializeObject(myDataSet.Tables[0].Rows[0]);
